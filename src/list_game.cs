@@ -469,7 +469,7 @@ private popup_cashout _popup_cashout;
         dataLocal.message = data.message;
         dataLocal.userName = data.user.displayName;
         dataLocal.userId = data.user.id;
-        SetChat(dataLocal);
+        ExecuteOnMainThread.Enqueue(() => SetChat(dataLocal));
     }
 
     /// <summary>
@@ -1549,8 +1549,8 @@ private popup_cashout _popup_cashout;
     }
 
     /// <summary>
-    /// The content width is divided by the new room count, not the previous one, before being
-    /// multiplied again; the width only returns to one cell when the count stays the same.
+    /// The content width is divided back to one cell's width by the previous room count before
+    /// being multiplied by the new one, as InitZone does.
     /// </summary>
     private void InitRoomsSlot(RootRoomSlot _data)
     {
@@ -1563,7 +1563,7 @@ private popup_cashout _popup_cashout;
             }
 
             RectTransform rectTransformz = slotContent.GetComponent(typeof(RectTransform)) as RectTransform;
-            rectTransformz.sizeDelta = new Vector2(rectTransformz.sizeDelta.x / rooms.Count, rectTransformz.sizeDelta.y);
+            rectTransformz.sizeDelta = new Vector2(rectTransformz.sizeDelta.x / listSlot.Length, rectTransformz.sizeDelta.y);
             listSlot = null;
             listSlotId = null;
         }

@@ -1,0 +1,5 @@
+public class Game
+{
+    public int id;
+    public string name;
+}

@@ -1,0 +1,4 @@
+public class PromotionConfig
+{
+    public DailyLogin data;
+}

@@ -1,0 +1,6 @@
+public class RoomSlot
+{
+    public int id;
+    public int bet;
+    public long funds;
+}

@@ -1,0 +1,6 @@
+public class RootChatData
+{
+    public string userName;
+    public int userId;
+    public string message;
+}

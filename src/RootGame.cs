@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public class RootGame
+{
+    public List<Game> games;
+}

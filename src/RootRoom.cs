@@ -1,0 +1,5 @@
+public class RootRoom
+{
+    public ListBet listBet;
+    public ListBet listBetAvailable;
+}

@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public class RootRoomSlot
+{
+    public List<RoomSlot> rooms;
+}

@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public class RootSystemMessage
+{
+    public List<SystemMessage> messages;
+}

@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public class RootTopUser
+{
+    public List<TopUser> topUsers;
+}

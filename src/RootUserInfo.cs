@@ -1,0 +1,6 @@
+public class RootUserInfo
+{
+    public UserData user;
+    public string passport;
+    public string mobile;
+}

@@ -1,0 +1,5 @@
+public class RootWorldChat
+{
+    public UserData user;
+    public string message;
+}

@@ -1,0 +1,4 @@
+public class SystemMessage
+{
+    public string content;
+}

@@ -1,0 +1,4 @@
+public class TopUser
+{
+    public string displayName;
+}

@@ -1,0 +1,7 @@
+public class UserMessageCount
+{
+    public int countAchi;
+    public int countTask;
+    public int countCons;
+    public int countMsg;
+}

@@ -1,0 +1,4 @@
+public class configRequest
+{
+    public int type;
+}

@@ -1,0 +1,4 @@
+public class gameRequest
+{
+    public int gameId;
+}

@@ -1,0 +1,5 @@
+public class joinRoomRequest
+{
+    public int bet;
+    public int type;
+}

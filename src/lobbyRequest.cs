@@ -1,0 +1,4 @@
+public class lobbyRequest
+{
+    public int lobbyId;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class melderia_feedback : MonoBehaviour
+{
+    public void Show()
+    {
+        gameObject.SetActive(true);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class melderia_setting : MonoBehaviour
+{
+    public void Show()
+    {
+        gameObject.SetActive(true);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class popup_annouce : MonoBehaviour
+{
+    public void OnShow()
+    {
+        gameObject.SetActive(true);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class popup_cashout : MonoBehaviour
+{
+    public void OnShow()
+    {
+        gameObject.SetActive(true);
+    }
+}

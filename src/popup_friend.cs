@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class popup_friend : MonoBehaviour
+{
+    public void OnShow()
+    {
+        gameObject.SetActive(true);
+    }
+}

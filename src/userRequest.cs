@@ -1,0 +1,4 @@
+public class userRequest
+{
+    public int userId;
+}
