@@ -232,9 +232,4 @@ public class JobTests : LobbyTest
         return lobby.Canvas.transform.Cast<Transform>().Select(child => child.GetComponent<popup_userInfo>())
             .Single(popup => popup).tabs.Where(tab => tab.activeSelf).Select(tab => tab.name).ToArray();
     }
-
-    private static string[] Texts(string path)
-    {
-        return Find(path).GetComponentsInChildren<Text>().Select(text => text.text).ToArray();
-    }
 }

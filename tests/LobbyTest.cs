@@ -95,10 +95,10 @@ public abstract class LobbyTest : IDisposable
         }
     }
 
+    /// <summary>The NAME of each request that reached the server, in order.</summary>
     protected string[] Names()
     {
-        return Output().Where(line => line != null && line.StartsWith("request: "))
-            .Select(line => (string)JObject.Parse(line.Substring(9))["cmd"]).ToArray();
+        return Received().Select(request => (string)request["cmd"]).ToArray();
     }
 
     /// <summary>
@@ -113,9 +113,13 @@ public abstract class LobbyTest : IDisposable
 
     private List<JToken> Sent(string name)
     {
+        return Received().Where(request => (string)request["cmd"] == name).Select(request => request["data"]).ToList();
+    }
+
+    private IEnumerable<JObject> Received()
+    {
         return Output().Where(line => line != null && line.StartsWith("request: "))
-            .Select(line => JObject.Parse(line.Substring(9)))
-            .Where(request => (string)request["cmd"] == name).Select(request => request["data"]).ToList();
+            .Select(line => JObject.Parse(line.Substring(9)));
     }
 
     protected void Until(Func<bool> shown)
@@ -169,6 +173,12 @@ public abstract class LobbyTest : IDisposable
         }
         return found.transform.Cast<Transform>().Where(child => child.gameObject.activeSelf)
             .Select(child => child.GetComponentInChildren<Text>().text).ToArray();
+    }
+
+    /// <summary>Every text of the object at the path.</summary>
+    protected static string[] Texts(string path)
+    {
+        return Find(path).GetComponentsInChildren<Text>().Select(text => text.text).ToArray();
     }
 
     protected bool Toasted(string message)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -19,7 +20,7 @@ public class RuleTests : LobbyTest
         lobbies[3]["level"] = 5;
         lobbies[5]["level"] = 5;
         lobbies.Add(JObject.Parse("{'id': 20, 'name': 'POKER', 'gameId': 2, 'order': 0, 'level': 30}"));
-        PlayerPrefs.SetString("lobbiesOrder", "[{'zoneId': 6}]".Replace('\'', '"'));
+        PlayerPrefs.SetString("lobbiesOrder", "[{\"zoneId\": 6}]");
         Open(answers.ToString());
         Assert.Equal(new[] { "TIẾN LÊN", "SLOT", "MẬU BINH", "XÓC ĐĨA", "PHỎM", "BẦU CUA", "SÂM", "BA CÂY", "LIÊNG", "BA CÂY GÀ", "SÂM SOLO" },
             Labels(Content));
@@ -31,8 +32,8 @@ public class RuleTests : LobbyTest
         Open("{'getUserMessageCount': [[{'cmd': 'topUser', 'data': {'topUsers': [{'displayName': 'Thirteen Char'}, {'displayName': 'Fourteen Chars'}]}}]]}",
             "Twelve Chars", shown: () => Labels("topUserContent").Length == 2);
         Assert.Equal("Twelve Chars", Text("hudGroup/displayName"));
-        Assert.Equal("Thirteen Char", Find("topUserContent/0").transform.GetChild(1).GetComponent<UnityEngine.UI.Text>().text);
-        Assert.Equal("Fourteen Ch..", Find("topUserContent/1").transform.GetChild(1).GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal(new[] { "1.", "Thirteen Char" }, Texts("topUserContent/0"));
+        Assert.Equal(new[] { "2.", "Fourteen Ch.." }, Texts("topUserContent/1"));
     }
 
     [Fact]
@@ -132,7 +133,7 @@ public class RuleTests : LobbyTest
         Open("{'getRooms': [[{'cmd': 'getRooms', 'data': {'rooms': [{'id': 1, 'funds': 100000}, {'id': 2, 'funds': 900}]}}," +
              " {'cmd': 'actionsInLobby', 'data': {'roomId': 1, 'jackpot': 150000}}, {'cmd': 'actionsInLobby', 'data': {'roomId': 2, 'jackpot': 10}}]]}");
         Enter("SLOT");
-        System.Collections.Generic.List<string> shown = new System.Collections.Generic.List<string>();
+        List<string> shown = new List<string>();
         Until(() =>
         {
             shown.Add(Text(Slots + "/0"));
