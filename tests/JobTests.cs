@@ -49,8 +49,7 @@ public class JobTests : LobbyTest
     public void EnterLobbyJoinsItAndShowsTheStakes()
     {
         Open();
-        Enter("MẬU BINH");
-        Until(() => Labels(Stakes + "chipBetGroup").Length == 2);
+        EnterStakes("MẬU BINH");
         Assert.Equal(2, (int)Requests("getSubGame")[0]["gameId"]);
         Assert.Equal(7, (int)Requests("joinLobby")[0]["lobbyId"]);
         Assert.Equal(7, (int)Requests("subscribeLobby")[0]["lobbyId"]);
@@ -97,8 +96,7 @@ public class JobTests : LobbyTest
     public void BackButtonLeavesTheLobbyThenThePairedListThenAsksToSignOut()
     {
         Open();
-        Enter("MẬU BINH");
-        Until(() => Labels(Stakes + "chipBetGroup").Length == 2);
+        EnterStakes("MẬU BINH");
         Click("hudGroup/btnBack");
         Requests("unsubscribeLobby");
         Until(() => lobby.lobbyGroup.activeSelf && !lobby.roomGroup.activeSelf);
@@ -129,8 +127,7 @@ public class JobTests : LobbyTest
     public void MoneyToggleShowsTheGoldStakesAndKeepsTheChoice()
     {
         Open();
-        Enter("MẬU BINH");
-        Until(() => Labels(Stakes + "chipBetGroup").Length == 2);
+        EnterStakes("MẬU BINH");
         Click("hudGroup/moneyToggleGroup/toggleGold");
         Assert.Equal(1, Global._G.chipType);
         Assert.True(lobby.goldGroup.activeSelf && lobby.goldBetGroup.activeSelf);

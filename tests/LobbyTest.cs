@@ -80,8 +80,7 @@ public abstract class LobbyTest : IDisposable
     {
         if (!Find(Stakes + "chipBetGroup"))
         {
-            Enter(label);
-            Until(() => Labels(Stakes + "chipBetGroup").Length == 2);
+            EnterStakes(label);
         }
         Click(Stakes + "chipBetGroup/0");
         Until(() => SceneManager.GetActiveScene().name == "Game_TLMNDL_V2");
@@ -190,6 +189,13 @@ public abstract class LobbyTest : IDisposable
     protected void Enter(string label)
     {
         Click("lobbyGroup/lobbyContent/" + Array.IndexOf(Labels("lobbyGroup/lobbyContent"), label));
+    }
+
+    /// <summary>Enters the lobby with that label and waits for its chip stakes.</summary>
+    protected void EnterStakes(string label)
+    {
+        Enter(label);
+        Until(() => Labels(Stakes + "chipBetGroup").Length == 2);
     }
 
     protected void Dialog(string title, string message)

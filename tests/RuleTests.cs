@@ -40,8 +40,7 @@ public class RuleTests : LobbyTest
     public void LockedStakeKeepsItsLockAndDoesNothing()
     {
         Open();
-        Enter("MẬU BINH");
-        Until(() => Labels(Stakes + "chipBetGroup").Length == 2);
+        EnterStakes("MẬU BINH");
         Assert.Null(Find(Stakes + "chipBetGroup/0/Lock"));
         Assert.NotNull(Find(Stakes + "chipBetGroup/1/Lock"));
         Click(Stakes + "chipBetGroup/1");
@@ -96,8 +95,7 @@ public class RuleTests : LobbyTest
     public void JoinErrorsToast()
     {
         Open("{'joinLobby': [[{'cmd': 'joinLobby'}], [{'cmd': 'joinLobby', 'result': 4}]], 'joinRoom': [[{'cmd': 'joinRoom', 'result': 15}], [{'cmd': 'joinRoom', 'result': 9}]]}");
-        Enter("MẬU BINH");
-        Until(() => Labels(Stakes + "chipBetGroup").Length == 2);
+        EnterStakes("MẬU BINH");
         Click(Stakes + "chipBetGroup/0");
         Until(() => Toasted("Tiền của bạn không đủ để tham gia bàn chơi này !!!"));
         Click(Stakes + "chipBetGroup/0");
