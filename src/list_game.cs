@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using CarterGames.Assets.SaveManager;
@@ -157,7 +158,7 @@ private popup_cashout _popup_cashout;
     /// Shared by every instance because it is static; actions queued by a previous lobby screen
     /// still run if they were not drained before the scene changed.
     /// </summary>
-    public static readonly Queue<Action> ExecuteOnMainThread = new Queue<Action>();
+    public static readonly ConcurrentQueue<Action> ExecuteOnMainThread = new ConcurrentQueue<Action>();
     private Lobby currentLobby;
     public static list_game instance;
 
@@ -274,7 +275,7 @@ private popup_cashout _popup_cashout;
             btnAnnouce.gameObject.SetActive(false);
             btnGiftCode.SetActive(false);
             chatViewHelper.gameObject.SetActive(false);
-            btnTopup.gameObject.SetActive(false);
+            if (btnTopup != null) btnTopup.gameObject.SetActive(false);
             btnGold.gameObject.SetActive(false);
             btnChip.gameObject.SetActive(false);
         }
@@ -300,9 +301,9 @@ private popup_cashout _popup_cashout;
         // Network callbacks arrive off the main thread and only enqueue work here; Unity UI may
         // only be touched from the main thread, so the queue is drained every frame and each
         // action runs in arrival order.
-        while (ExecuteOnMainThread.Count > 0)
+        while (ExecuteOnMainThread.TryDequeue(out Action action))
         {
-            ExecuteOnMainThread.Dequeue().Invoke();
+            action.Invoke();
         }
     }
 
@@ -724,14 +725,11 @@ private popup_cashout _popup_cashout;
         }
     }
 
-    /// <summary>
-    /// The data is read before the result is checked, so a failed reply with no data throws here.
-    /// </summary>
     private void onGetPromotionConfigureDone(int resultCode, PromotionConfig _data)
     {
-        DailyLogin promotionConfig = _data.data;
         if (resultCode == 0)
         {
+            DailyLogin promotionConfig = _data.data;
             Global._G.consecutive_days_login = promotionConfig.consecutive_days_login;
             Global._G.days_login = promotionConfig.days_login;
         }
@@ -739,9 +737,9 @@ private popup_cashout _popup_cashout;
 
     private void onGetSystemMessageDone(int resultCode, RootSystemMessage _data)
     {
-        List<SystemMessage> messages = _data.messages;
         if (resultCode == 0)
         {
+            List<SystemMessage> messages = _data.messages;
             Global._G.isDisplayOnce = true;
             // A type 3 reply ends the chain and is stored as headlines; any other type asks for
             // type 3 and shows the popup.

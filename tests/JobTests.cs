@@ -20,6 +20,15 @@ public class JobTests : LobbyTest
         Assert.Equal(1001, (int)Requests("getUserInfo")[0]["userId"]);
         Assert.True(lobby.goldGroup.activeSelf);
         Assert.False(lobby.chipGroup.activeSelf);
+
+        // The review build hides the buttons even on a scene that leaves top-up unassigned.
+        Global._G.underReview = true;
+        SceneManager.LoadScene(LobbyScene.name);
+        Until(() => list_game.instance != lobby);
+        lobby = list_game.instance;
+        lobby.btnTopup = null;
+        Until(() => Labels(Content).Length > 0);
+        Assert.False(lobby.btnGold.gameObject.activeSelf || lobby.btnChip.gameObject.activeSelf);
     }
 
     [Fact]
