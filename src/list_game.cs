@@ -1228,7 +1228,7 @@ private popup_cashout _popup_cashout;
         int index = 0;
 
 
-        RectTransform rect = lobbyContent.GetComponent(typeof(RectTransform)) as RectTransform;
+        RectTransform rect = lobbyContent.GetComponent<RectTransform>();
         if (listLobby != null && listLobby.Length > 0)
         {
             foreach (Transform child in lobbyContent.transform)
@@ -1259,7 +1259,7 @@ private popup_cashout _popup_cashout;
         foreach (Lobby lobby in filterData)
         {
             Lobby _tempLobby = lobby;
-            listLobby[index] = GameObject.Instantiate(lobbyCell) as Button;
+            listLobby[index] = GameObject.Instantiate(lobbyCell);
             Text label = listLobby[index].GetComponentInChildren<Text>();
             for (int j = 0; j < listGameName.GetLength(0); j++)
             {
@@ -1342,7 +1342,7 @@ private popup_cashout _popup_cashout;
         }
 
 
-        RectTransform rectTransform = lobbyContent.GetComponent(typeof(RectTransform)) as RectTransform;
+        RectTransform rectTransform = lobbyContent.GetComponent<RectTransform>();
         if (listLobby != null && listLobby.Length > 0)
         {
             foreach (Transform child in lobbyContent.transform)
@@ -1360,7 +1360,7 @@ private popup_cashout _popup_cashout;
         // Fixed at two cells, and the width is scaled ×2 after being divided by the previous
         // count.
         listLobby = new Button[2];
-        RectTransform rect = lobbyContent.GetComponent(typeof(RectTransform)) as RectTransform;
+        RectTransform rect = lobbyContent.GetComponent<RectTransform>();
         rect.sizeDelta = new Vector2(rect.sizeDelta.x * 2, rect.sizeDelta.y);
         currentLobbyLength = listLobby.Length;
 
@@ -1368,7 +1368,7 @@ private popup_cashout _popup_cashout;
         {
             // Throws ArgumentOutOfRangeException when fewer than two lobbies matched.
             Lobby _tempLobby = filterData[i];
-            listLobby[i] = GameObject.Instantiate(lobbyCell) as Button;
+            listLobby[i] = GameObject.Instantiate(lobbyCell);
             listLobby[i].onClick.AddListener(() => OnLobbyTouch(_tempLobby));
             listLobby[i].transform.SetParent(lobbyContent.transform, false);
             listLobby[i].image.sprite = ImageSheet.instance.gameDics["icon_lobby_" + _tempLobby.id];
@@ -1395,7 +1395,7 @@ private popup_cashout _popup_cashout;
             GameObject.Destroy(child.gameObject);
         }
 
-        Button lobby = GameObject.Instantiate(lobbyCell) as Button;
+        Button lobby = GameObject.Instantiate(lobbyCell);
         lobby.transform.SetParent(topUserGroup.transform, false);
         Text label = lobby.GetComponentInChildren<Text>();
         lobby.image.sprite = ImageSheet.instance.gameDics["icon_lobby_" + Global._G.lobbyId];
@@ -1424,7 +1424,7 @@ private popup_cashout _popup_cashout;
         foreach (int _value in data.listBet.gold)
         {
             int _tempValue = _value;
-            listBetGold[i] = GameObject.Instantiate(betCell) as Button;
+            listBetGold[i] = GameObject.Instantiate(betCell);
             // Only stakes the server lists as available get a click handler and lose their second
             // child, which acts as the lock cover.
             if (data.listBetAvailable.gold.Contains(_value))
@@ -1468,7 +1468,7 @@ private popup_cashout _popup_cashout;
         foreach (int _value in data.listBet.koin)
         {
             int _tempValue = _value;
-            listBetChip[i] = GameObject.Instantiate(betCell) as Button;
+            listBetChip[i] = GameObject.Instantiate(betCell);
             if (data.listBetAvailable.koin.Contains(_value))
             {
                 listBetChip[i].transform.GetChild(1).gameObject.SetActive(false);
@@ -1512,7 +1512,7 @@ private popup_cashout _popup_cashout;
 
         foreach (TopUser topUser in data.topUsers)
         {
-            listTopUser[i] = GameObject.Instantiate(topCell) as Button;
+            listTopUser[i] = GameObject.Instantiate(topCell);
             Text[] labels = listTopUser[i].GetComponentsInChildren<Text>();
             int j = 0;
             foreach (Text label in labels)
@@ -1560,7 +1560,7 @@ private popup_cashout _popup_cashout;
                 GameObject.Destroy(child.gameObject);
             }
 
-            RectTransform rectTransformz = slotContent.GetComponent(typeof(RectTransform)) as RectTransform;
+            RectTransform rectTransformz = slotContent.GetComponent<RectTransform>();
             rectTransformz.sizeDelta = new Vector2(rectTransformz.sizeDelta.x / listSlot.Length, rectTransformz.sizeDelta.y);
             listSlot = null;
             listSlotId = null;
@@ -1571,13 +1571,13 @@ private popup_cashout _popup_cashout;
 
         listSlot = new Button[length];
         listSlotId = new int[length];
-        RectTransform rect = slotContent.GetComponent(typeof(RectTransform)) as RectTransform;
+        RectTransform rect = slotContent.GetComponent<RectTransform>();
 
         rect.sizeDelta = new Vector2(rect.sizeDelta.x * rooms.Count, rect.sizeDelta.y);
 
         foreach (RoomSlot _roomSlot in rooms)
         {
-            listSlot[i] = GameObject.Instantiate(slotCell) as Button;
+            listSlot[i] = GameObject.Instantiate(slotCell);
             listSlotId[i] = _roomSlot.id;
             Text label = listSlot[i].GetComponentInChildren<Text>();
             int roomValue = _roomSlot.bet;

@@ -183,11 +183,6 @@ namespace UnityEngine
             return components.OfType<T>().FirstOrDefault();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return components.FirstOrDefault(type.IsInstanceOfType);
-        }
-
         /// <summary>The object itself first, then its children depth first.</summary>
         public T GetComponentInChildren<T>()
         {
