@@ -1146,11 +1146,10 @@ private popup_cashout _popup_cashout;
         }
         
         List<Lobby> filterData = new List<Lobby>();
-        var lmao = Global._G.listLobby;
         // Sorts the shared Global list in place, so every later reader of Global._G.listLobby sees
         // it ordered by the order field.
-        lmao.lobbies = Global._G.listLobby.lobbies.OrderBy(x => x.order).ToList();
-        foreach (var lobby in lmao.lobbies)
+        Global._G.listLobby.lobbies = Global._G.listLobby.lobbies.OrderBy(x => x.order).ToList();
+        foreach (var lobby in Global._G.listLobby.lobbies)
         {
             if (Array.IndexOf(availableDisplayLobby, lobby.name) != -1)
             {
@@ -1251,14 +1250,10 @@ private popup_cashout _popup_cashout;
         rect.sizeDelta = new Vector2(rect.sizeDelta.x * listLobby.Length, rect.sizeDelta.y);
         
         currentLobbyLength = listLobby.Length;
-        RectTransform transform = lobbyContent.GetComponentInChildren<RectTransform>();
-        Vector2 min = transform.anchorMin;
-        Vector2 max = transform.anchorMax;
 
 
         foreach (Lobby lobby in filterData)
         {
-            Lobby _tempLobby = lobby;
             listLobby[index] = GameObject.Instantiate(lobbyCell);
             Text label = listLobby[index].GetComponentInChildren<Text>();
             for (int j = 0; j < listGameName.GetLength(0); j++)
@@ -1275,21 +1270,21 @@ private popup_cashout _popup_cashout;
             // all others go straight to the join flow.
             listLobby[index].onClick.AddListener(() =>
             {
-                if (_tempLobby.name == "TLMNDL")
+                if (lobby.name == "TLMNDL")
                 {
                     InitSubZone(filterData, "TLMNDL");
                 }
-                else if (_tempLobby.name == "SAM")
+                else if (lobby.name == "SAM")
                 {
                     InitSubZone(filterData, "SAM");
                 }
-                else if (_tempLobby.name == "PHOM")
+                else if (lobby.name == "PHOM")
                 {
                     InitSubZone(filterData, "PHOM");
                 }
                 else
                 {
-                    OnLobbyTouch(_tempLobby);
+                    OnLobbyTouch(lobby);
                 }
             });
             UIHelper.Log(lobby.id + " " + lobby.name + " " + lobby.level + " " + lobby.win);
@@ -1323,9 +1318,8 @@ private popup_cashout _popup_cashout;
         roomGroup.SetActive(false);
 
         List<Lobby> filterData = new List<Lobby>();
-        var lmao = Global._G.listLobby;
-        lmao.lobbies = Global._G.listLobby.lobbies.OrderBy(x => x.order).ToList();
-        foreach (var temp in lmao.lobbies)
+        Global._G.listLobby.lobbies = Global._G.listLobby.lobbies.OrderBy(x => x.order).ToList();
+        foreach (var temp in Global._G.listLobby.lobbies)
         {
             // Contains matches by substring, so "SAM" keeps both SAM and SAM_SOLO; at least two
             // matches must exist, as exactly the first two by order are shown.
@@ -1360,8 +1354,7 @@ private popup_cashout _popup_cashout;
         // Fixed at two cells, and the width is scaled ×2 after being divided by the previous
         // count.
         listLobby = new Button[2];
-        RectTransform rect = lobbyContent.GetComponent<RectTransform>();
-        rect.sizeDelta = new Vector2(rect.sizeDelta.x * 2, rect.sizeDelta.y);
+        rectTransform.sizeDelta = new Vector2(rectTransform.sizeDelta.x * 2, rectTransform.sizeDelta.y);
         currentLobbyLength = listLobby.Length;
 
         for (int i = 0; i < 2; i++)
@@ -1423,14 +1416,13 @@ private popup_cashout _popup_cashout;
         listBetGold = new Button[length];
         foreach (int _value in data.listBet.gold)
         {
-            int _tempValue = _value;
             listBetGold[i] = GameObject.Instantiate(betCell);
             // Only stakes the server lists as available get a click handler and lose their second
             // child, which acts as the lock cover.
             if (data.listBetAvailable.gold.Contains(_value))
             {
                 listBetGold[i].transform.GetChild(1).gameObject.SetActive(false);
-                listBetGold[i].onClick.AddListener(() => OnRoomTouch(_tempValue, 1));
+                listBetGold[i].onClick.AddListener(() => OnRoomTouch(_value, 1));
             }
 
             string miniLabel = String.Empty;
@@ -1467,12 +1459,11 @@ private popup_cashout _popup_cashout;
         listBetChip = new Button[length];
         foreach (int _value in data.listBet.koin)
         {
-            int _tempValue = _value;
             listBetChip[i] = GameObject.Instantiate(betCell);
             if (data.listBetAvailable.koin.Contains(_value))
             {
                 listBetChip[i].transform.GetChild(1).gameObject.SetActive(false);
-                listBetChip[i].onClick.AddListener(() => OnRoomTouch(_tempValue, 0));
+                listBetChip[i].onClick.AddListener(() => OnRoomTouch(_value, 0));
             }
 
             string miniLabel = String.Empty;
@@ -1580,13 +1571,12 @@ private popup_cashout _popup_cashout;
             listSlot[i] = GameObject.Instantiate(slotCell);
             listSlotId[i] = _roomSlot.id;
             Text label = listSlot[i].GetComponentInChildren<Text>();
-            int roomValue = _roomSlot.bet;
             label.text = Ultility.CoinToStringNoMark(_roomSlot.funds);
             listSlot[i].transform.SetParent(slotContent.transform, false);
             // Each slot room id needs an icon key in slotDics or the lookup throws.
             listSlot[i].image.sprite = ImageSheet.instance.slotDics["icon_slot_" + _roomSlot.id];
             // Slot rooms are always joined with type 1 and the room's bet as the stake.
-            listSlot[i].onClick.AddListener(() => OnRoomTouch(roomValue, 1));
+            listSlot[i].onClick.AddListener(() => OnRoomTouch(_roomSlot.bet, 1));
             i++;
         }
     }
