@@ -1295,12 +1295,12 @@ private popup_cashout _popup_cashout;
             index++;
         }
 
-        RectTransform bet = lobbyContent.GetComponentInChildren<RectTransform>();
-        Vector3 anchor = bet.position;
+        RectTransform contentRect = lobbyContent.GetComponentInChildren<RectTransform>();
+        Vector3 anchor = contentRect.position;
         // Moves the first RectTransform found, which GetComponentInChildren returns from
         // lobbyContent itself, so the whole row is scrolled back to the same x.
         anchor.x = 100;
-        bet.position = anchor;
+        contentRect.position = anchor;
 
         
         
@@ -1551,8 +1551,8 @@ private popup_cashout _popup_cashout;
                 GameObject.Destroy(child.gameObject);
             }
 
-            RectTransform rectTransformz = slotContent.GetComponent<RectTransform>();
-            rectTransformz.sizeDelta = new Vector2(rectTransformz.sizeDelta.x / listSlot.Length, rectTransformz.sizeDelta.y);
+            RectTransform rectTransform = slotContent.GetComponent<RectTransform>();
+            rectTransform.sizeDelta = new Vector2(rectTransform.sizeDelta.x / listSlot.Length, rectTransform.sizeDelta.y);
             listSlot = null;
             listSlotId = null;
         }
